@@ -7,7 +7,7 @@ namespace RCAddInAutoChangeSettingCS
 	public sealed class AppAddIn : ApplicationEntryPoint
 	{
 		private Command radiusDimensionCommand;
-		private Command diameterDimensionComand;
+		private Command diameterDimensionCommand;
 		private const string radiusDiameterDimensionStyleName = "RadiusDiameterDimensionStyle";
 		private const string tempDimensionStyleName = "OldDimensionStyle";
 		private bool makeTempDimensionStyle;
@@ -24,9 +24,9 @@ namespace RCAddInAutoChangeSettingCS
 			this.radiusDimensionCommand.Begin += new ObleTia.ObleTiaCAD.Command.CommandBeginEventHandler(command_Begin);
 			this.radiusDimensionCommand.End += new System.EventHandler(command_End);
 
-			this.diameterDimensionComand = commands["ObleTia.Shape.DiameterDimension"];
-			this.diameterDimensionComand.Begin += new ObleTia.ObleTiaCAD.Command.CommandBeginEventHandler(command_Begin);
-			this.diameterDimensionComand.End += new System.EventHandler(command_End);
+			this.diameterDimensionCommand = commands["ObleTia.Shape.DiameterDimension"];
+			this.diameterDimensionCommand.Begin += new ObleTia.ObleTiaCAD.Command.CommandBeginEventHandler(command_Begin);
+			this.diameterDimensionCommand.End += new System.EventHandler(command_End);
 		}
 
 		private void AppAddIn_Shutdown(object sender, System.EventArgs e)
@@ -34,8 +34,8 @@ namespace RCAddInAutoChangeSettingCS
 			this.radiusDimensionCommand.Begin -= new ObleTia.ObleTiaCAD.Command.CommandBeginEventHandler(command_Begin);
 			this.radiusDimensionCommand.End -= new System.EventHandler(command_End);
 
-			this.diameterDimensionComand.Begin -= new ObleTia.ObleTiaCAD.Command.CommandBeginEventHandler(command_Begin);
-			this.diameterDimensionComand.End -= new System.EventHandler(command_End);
+			this.diameterDimensionCommand.Begin -= new ObleTia.ObleTiaCAD.Command.CommandBeginEventHandler(command_Begin);
+			this.diameterDimensionCommand.End -= new System.EventHandler(command_End);
 		}
 
         private void InternalStartup()
