@@ -108,13 +108,6 @@ namespace RCAddInAutoChangeSettingCS
 				// Nothing changes when the dedicated style is missing; the command then runs with
 				// whatever settings are current.
 				doc.CurrentDimensionStyleName = radiusDiameterDimensionStyleName;
-				bool b;
-				b = settings.AlwaysDimensionLineInside;
-				b = settings.AutoArrowPosition;
-				DimensionArrowPosition ap;
-				ap = settings.ArrowPosition;
-				ArrowType tp;
-				tp = settings.EndArrowType;
 			}
 			doc.UndoManager.EndUndoUnit();
 		}
